@@ -1,0 +1,210 @@
+namespace cliext
+	{
+/// <summary>
+/// Random-access iterator over a PurityList, holding the container and an integer offset rather
+/// than a node; it is a value type, so copies move independently.
+/// </summary>
+internal struct LevelPurityIterator2
+    : Microsoft.VisualC.StlClr.Generic.IRandomAccessIterator<LevelPurity>
+	{	// store iterator over TList
+	
+	
+	internal cliext.impl.PurityList _Mycont;	// the container
+	internal int _Myoffset;	// the bias from container origin
+	
+	public LevelPurityIterator2(cliext.impl.PurityList _Cont, int _Offset)
+		{	// construct
+		_Mycont = _Cont;
+		_Myoffset = _Offset;
+		}
+	
+
+// PUBLIC OPERATIONS
+	
+
+	public int get_bias()
+		{
+		return _Myoffset;
+		}
+	
+
+	// interface
+	public object get_node()
+		{
+		
+		// There is no node for this iterator; always returns null, so equal_to compares offsets
+		// only.
+		return (null);
+		}
+	
+		// interface
+	public bool valid()
+		{	// test for valid iterator with no pending increment
+		// Valid only when attached to a container and the offset is one the container accepts.
+		bool _Ans = container() != null && _Mycont.valid_bias(_Myoffset);
+		return (_Ans);
+		}
+	
+
+		// interface
+	public object container()
+		{	// return pointer to container
+		return (_Mycont);
+		}
+
+		// interface
+	public void next()
+		{	// postincrement iterator
+		// The new offset is checked before the increment, so a failed step throws and leaves the
+		// iterator where it was.
+		if (!_Mycont.valid_bias(_Myoffset + 1))
+			throw new System.InvalidOperationException();
+		++_Myoffset;
+		}
+
+		// interface
+	public bool equal_to(Microsoft.VisualC.StlClr.Generic.IInputIterator<LevelPurity> _Right)
+		{	// test for iterator equality
+		// Iterators over different containers cannot be compared; this throws rather than
+		// returning false.
+		if (container() == null || container() != _Right.container())
+			throw new System.ArgumentException();
+		bool _Ans = get_bias() == _Right.get_bias()
+			&& get_node() == _Right.get_node();
+		return (_Ans);
+		}
+
+		// interface
+	public void prev()
+		{	// predecrement iterator
+		if (!_Mycont.valid_bias(_Myoffset - 1))
+			throw new System.InvalidOperationException();
+		--_Myoffset;
+		}
+
+		// interface
+	public int move(int _Offset)
+		{	// increment by integer
+		// Moving by a negative offset steps backward; the target is checked first, so a failed
+		// move leaves the offset unchanged.
+		int _Newoff = _Myoffset + _Offset;
+		if (!_Mycont.valid_bias(_Newoff))
+			throw new System.InvalidOperationException();
+		return (_Myoffset = _Newoff);
+		}
+
+		// interface
+	public int distance(Microsoft.VisualC.StlClr.Generic.IRandomAccessIterator<LevelPurity> _Right)
+		{	// return difference of iterators
+		if (container() == null || container() != _Right.container())
+			throw new System.ArgumentException();
+		// Positive when this iterator is ahead of _Right, e.g. offsets 5 and 2 give 3.
+		return (get_bias() - _Right.get_bias());
+		}
+
+		// interface
+	public bool less_than(Microsoft.VisualC.StlClr.Generic.IRandomAccessIterator<LevelPurity> _Right)
+		{	// test if this < _Right
+		if (container() == null || container() != _Right.container())
+			throw new System.ArgumentException();
+		return (get_bias() < _Right.get_bias());
+		}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	public static LevelPurityIterator2 op_Addition(ref LevelPurityIterator2 _Left, int _Right)
+		{	// increment by integer
+		// Moves a copy, so the left operand keeps its offset even though it is passed by ref.
+		LevelPurityIterator2 _Tmp = _Left;
+		_Tmp.move(_Right);
+		return (_Tmp);
+		}
+
+	/// <summary>
+	/// Indexes the container directly by _Pos, not relative to this iterator's offset.
+	/// </summary>
+	public ref LevelPurity this[int _Pos]
+		{	// subscript
+		get
+			{
+				return ref _Mycont[_Pos];
+			}
+		}
+	
+
+	// interface
+	int Microsoft.VisualC.StlClr.Generic.IBaseIterator<LevelPurity>.get_bias()
+		{
+		int _0_result = get_bias();
+		return (_0_result);
+		}
+	
+
+	// interface
+	object Microsoft.VisualC.StlClr.Generic.IBaseIterator<LevelPurity>.get_node()
+		{
+		object _0_result = get_node();
+		return (_0_result);
+		}
+
+		// interface
+	bool Microsoft.VisualC.StlClr.Generic.IBaseIterator<LevelPurity>.valid()
+		{
+		bool _0_result = valid();
+		return (_0_result);
+		}
+
+		// interface
+	object Microsoft.VisualC.StlClr.Generic.IBaseIterator<LevelPurity>.container()
+		{
+		object _0_result = container();
+		return (_0_result);
+		}
+
+		// interface
+	void Microsoft.VisualC.StlClr.Generic.IBaseIterator<LevelPurity>.next()
+		{
+		next();
+		}
+
+		// interface
+	bool Microsoft.VisualC.StlClr.Generic.IInputIterator<LevelPurity>.equal_to(Microsoft.VisualC.StlClr.Generic.IInputIterator<LevelPurity> _Right)
+		{
+		bool _0_result = equal_to(_Right);
+		return (_0_result);
+		}
+
+	// interface
+	ref LevelPurity Microsoft.VisualC.StlClr.Generic.IOutputIterator<LevelPurity>.get_ref()
+		{
+		// Writing through this iterator's interface is not supported; it always throws.
+		throw new System.InvalidOperationException();
+		}
+
+		// interface
+	void Microsoft.VisualC.StlClr.Generic.IBidirectionalIterator<LevelPurity>.prev()
+		{
+		prev();
+		}
+
+		// interface
+	int Microsoft.VisualC.StlClr.Generic.IRandomAccessIterator<LevelPurity>.move(int _Offset)
+		{
+		int _0_result = move(_Offset);
+		return (_0_result);
+		}
+
+		// interface
+	int Microsoft.VisualC.StlClr.Generic.IRandomAccessIterator<LevelPurity>.distance(Microsoft.VisualC.StlClr.Generic.IRandomAccessIterator<LevelPurity> _Right)
+		{
+		int _0_result = distance(_Right);
+		return (_0_result);
+		}
+
+	// interface
+	bool Microsoft.VisualC.StlClr.Generic.IRandomAccessIterator<LevelPurity>.less_than(Microsoft.VisualC.StlClr.Generic.IRandomAccessIterator<LevelPurity> _Right)
+		{
+		bool _0_result = less_than(_Right);
+		return (_0_result);
+		}
+	};
+}
