@@ -21,6 +21,14 @@ internal partial class Cont : CompDeque
     public int dscore; // when pouring to the next container, what additional amount to display
     public string custString;
 
+    public Cont(RectangleF rect0, int maxComp0, bool feed0)
+    {
+        rect = rect0;
+        maxComp = maxComp0;
+        feed = feed0;
+        reset();
+    }
+
 
     public void reset()
     {
@@ -33,7 +41,7 @@ internal partial class Cont : CompDeque
         dscore = 0;
         custString = "";
     }
-    public void Add(Comps comps0)
+    public void add(Comps comps0)
     {
         // Nothing is added while the container is already over full. Purity is still recomputed in
         // that case.
@@ -48,6 +56,49 @@ internal partial class Cont : CompDeque
         }
         updatePurity();
     }
+    /// <summary>
+    /// Any black contaminant spoils the container: purity 0, Black. Else purity is the dominant
+    /// colour's count over maxComp; a tie keeps the colour the container had.
+    /// </summary>
+    public void updatePurity()
+    {
+        int[] counts = new int[(int)CompCode.Max];
+        Comps all = new Comps();
+        CompCode oldComp = purityComp;
+
+        for (int i = 0; i < size(); i++)
+        {
+            for (int j = 0; j < this[i].size(); j++)
+            {
+                counts[(int)this[i][j].code]++;
+                all.add(this[i][j].code);
+            }
+        }
+
+        if (counts[(int)CompCode.Black] > 0)
+        {
+            purityComp = CompCode.Black;
+        }
+        else if (all.size() == 0)
+        {
+            purityComp = CompCode.Empty;
+        }
+        else
+        {
+            CompCode dominant = purityComp;
+            for (CompCode c = CompCode.Red; c < CompCode.Black; c++)
+            {
+                if (counts[(int)c] > counts[(int)dominant])
+                    dominant = c;
+            }
+            purityComp = dominant;
+        }
+        purity = (purityComp == CompCode.Black) ? 0 : counts[(int)purityComp] / (float)maxComp;
+        purityColor = all.color;
+        if (purityComp != oldComp)
+            purityChanged = true;
+    }
+
     public bool checkMove(Cont cont0)
     {
         bool heldback = false;
@@ -56,7 +107,7 @@ internal partial class Cont : CompDeque
         // hold it.
         while (isOverFull() != 0)
         {
-            cont0.Add(this[0]);
+            cont0.add(this[0]);
             // Returns true when a non-empty item had to leave. An empty item leaving does not
             // count as held back.
             if (this[0].size() > 0)
@@ -135,7 +186,7 @@ internal partial class Cont : CompDeque
         custString = "";
         purityChanged = false;
     }
-    public void Draw(Graphics g, Point screensize, Font font, bool flashon)
+    public void draw(Graphics g, Point screensize, Font font, bool flashon)
     {
         Pen arrowpen = null;
         Pen pen = null;

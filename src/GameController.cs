@@ -11,6 +11,20 @@ class GameController:GameControllerInterface, IDisposable
     System.Windows.Forms.Timer inputTimer;
     bool activeControl;
 
+    public GameController(GameModelInterface model0)
+    {
+        model=model0;
+        gameInput=new GameInput();
+        view=new GameView(model,this);
+        view.createView();
+        model.registerControlObserver(this);
+
+        inputTimer=new System.Windows.Forms.Timer();
+        inputTimer.Interval=50;
+        inputTimer.Tick+=inputTimer_Tick;
+        inputTimer.Start();
+    }
+
     public void inputTimer_Tick(object sender,System.EventArgs e)
     {
       int paddx;

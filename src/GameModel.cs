@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Drawing;
 using System.Windows.Forms;
 
 /// <summary>
@@ -19,6 +20,34 @@ class GameModel : GameModelInterface
 
     // random number generator used to determine whether the next component is added, and its color
     private readonly System.Random rnd = new System.Random();
+
+    /// <summary>
+    /// One container per colour code side by side along the bottom, the feed at the top centre and
+    /// the valve between them; the stored high score is read back.
+    /// </summary>
+    public GameModel()
+    {
+        maxCont = (int)CompCode.Max - 1;
+        cont = new Cont[maxCont];
+        for (int i = 0; i < maxCont; i++)
+            cont[i] = new Cont(new RectangleF(0.04f + i * 0.24f, 0.6f, 0.2f, 0.38f), 10, false);
+        feed = new Cont(new RectangleF(0.42f, 0.04f, 0.16f, 0.3f), 5, true);
+        valve = new Valve(maxCont, new RectangleF(0.42f, 0.34f, 0.16f, 0.26f));
+        curcont = cont[valve.pos];
+
+        moveTimer.Interval = defMoveInterval;
+        moveTimer.Tick += moveTimer_Tick;
+        displayTimer.Interval = 2000;
+        displayTimer.Tick += displayTimer_Tick;
+
+        Microsoft.Win32.RegistryKey k = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(@"Software\SepaRate");
+        if (k != null)
+        {
+            hiscore = (int)k.GetValue("hiscore", 0);
+            hilevel = (int)k.GetValue("hilevel", 0);
+            k.Close();
+        }
+    }
 
     /// <summary>
     /// Starts a new game: the valve returns to the first container and level history is cleared;

@@ -23,6 +23,68 @@ class GameView:GameObserver, IDisposable
  RectangleF textRect;
  RectangleF objRedRect,objYelRect,objBlueRect;
 
+ public GameView(GameModelInterface model0, GameControllerInterface controller0)
+ {
+    model=model0;
+    controller=controller0;
+    model.registerGameObserver(this);
+
+    // layout in the virtual unit square
+    scoreRect=new RectangleF(0.02f,0.02f,0.3f,0.15f);
+    levelRect=new RectangleF(0.68f,0.02f,0.3f,0.15f);
+    textRect=new RectangleF(0f,0.36f,1f,0.22f);
+    objRedRect=new RectangleF(0.7f,0.17f,0.28f,0.06f);
+    objYelRect=new RectangleF(0.7f,0.24f,0.28f,0.06f);
+    objBlueRect=new RectangleF(0.7f,0.31f,0.28f,0.06f);
+    xbox360rect=new RectangleF(0.02f,0.38f,0.14f,0.14f);
+
+    flashTimer=new System.Windows.Forms.Timer();
+    flashTimer.Interval=250;
+    flashTimer.Tick+=flashTimer_Tick;
+    flashTimer.Start();
+
+    xbox360leftrightOk=loadPicture("hint_leftright.png",out xbox360leftright);
+    xbox360startOk=loadPicture("hint_start.png",out xbox360start);
+    liqmoveSoundOk=loadSound("liqmove.wav",out liqmoveSound);
+    liqoverflowSoundOk=loadSound("liqoverflow.wav",out liqoverflowSound);
+    startSoundOk=loadSound("start.wav",out startSound);
+    gameoverSoundOk=loadSound("gameover.wav",out gameoverSound);
+ }
+
+ // Pictures and sounds are files in the media folder beside the exe; a missing one is left out.
+ static string mediaPath(String name)
+ {
+    return System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory,"media",name);
+ }
+
+ static bool loadPicture(String name, out Bitmap picture)
+ {
+    picture=null;
+    try
+    {
+      picture=new Bitmap(mediaPath(name));
+      return true;
+    }
+    catch(Exception)
+    {
+      return false;
+    }
+ }
+
+ static bool loadSound(String name, out System.Media.SoundPlayer sound)
+ {
+    sound=new System.Media.SoundPlayer(mediaPath(name));
+    try
+    {
+      sound.Load();
+      return true;
+    }
+    catch(Exception)
+    {
+      return false;
+    }
+ }
+
  public void createView()
  {
     mainForm = new SepaRate.MainForm(controller);
