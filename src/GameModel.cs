@@ -68,6 +68,7 @@ class GameModel : GameModelInterface
 
         score = 0;
         extrascore = 0;
+        pauseMode = false;
         init();
     }
 

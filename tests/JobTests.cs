@@ -129,6 +129,14 @@ public class JobTests
             game.key(Keys.P);
             Assert.False(game.model.pauseMode);
             Assert.True(moveTimer.Enabled);
+
+            // a game ended while paused leaves the next one unpaused
+            game.key(Keys.P);
+            game.key(Keys.Escape);
+            while (game.model.gameMode != GameMode.Demo)
+                game.display();
+            game.play(1);
+            Assert.False(game.model.pauseMode);
         }
     }
 
