@@ -4,7 +4,7 @@ namespace cliext
 /// Random-access iterator over a PurityList, holding the container and an integer offset rather
 /// than a node; it is a value type, so copies move independently.
 /// </summary>
-internal struct LevelPurityIterator2
+internal struct LevelPurityIterator
     : Microsoft.VisualC.StlClr.Generic.IRandomAccessIterator<LevelPurity>
 	{	// store iterator over TList
 	
@@ -12,7 +12,7 @@ internal struct LevelPurityIterator2
 	internal cliext.impl.PurityList _Mycont;	// the container
 	internal int _Myoffset;	// the bias from container origin
 	
-	public LevelPurityIterator2(cliext.impl.PurityList _Cont, int _Offset)
+	public LevelPurityIterator(cliext.impl.PurityList _Cont, int _Offset)
 		{	// construct
 		_Mycont = _Cont;
 		_Myoffset = _Offset;
@@ -111,10 +111,10 @@ internal struct LevelPurityIterator2
 		}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	public static LevelPurityIterator2 op_Addition(ref LevelPurityIterator2 _Left, int _Right)
+	public static LevelPurityIterator op_Addition(ref LevelPurityIterator _Left, int _Right)
 		{	// increment by integer
 		// Moves a copy, so the left operand keeps its offset even though it is passed by ref.
-		LevelPurityIterator2 _Tmp = _Left;
+		LevelPurityIterator _Tmp = _Left;
 		_Tmp.move(_Right);
 		return (_Tmp);
 		}
