@@ -114,8 +114,7 @@ internal partial class Cont : CompDeque
             {
                 heldback = true;
             }
-            CompIterator temp = this.begin();
-            this.erase(temp);
+            this.erase(this.begin());
         }
         {
             // Only the last item in each non-final slot sinks one step into the next slot. The
@@ -359,8 +358,7 @@ internal partial class Cont : CompDeque
                 {
                     if (custString.Contains("2"))
                     {
-                        Color color = Color.Black;
-                        arrowpen.Color = color;
+                        arrowpen.Color = Color.Black;
                     }
                     arrowx = centerx;
                     arrowy = (float)(rect.Y - rect.Height / 4.0f);

@@ -309,11 +309,9 @@ class GameModel : GameModelInterface
 
     public void storeLevelPurity(bool levelCompleted)
     {
-        LevelPurity lp = null;
-
         // Per-level record: score plus 10000 bonus when completed, plus 10000 per container at
         // purity 1 or more.
-        lp = new LevelPurity();
+        LevelPurity lp = new LevelPurity();
 
         lp.level = level;
         lp.totScore = score;
@@ -393,9 +391,7 @@ class GameModel : GameModelInterface
 
     public override int getTotScore()
     {
-        int functionReturnValue;
-        functionReturnValue = score + extrascore;
-        return functionReturnValue;
+        return score + extrascore;
     }
 
     public void updateScore()
@@ -428,9 +424,7 @@ class GameModel : GameModelInterface
     {
         CompCode compMin = default(CompCode);
         int i, nMax, nComps;
-        Comps comps = null;
-
-        comps = new Comps();
+        Comps comps = new Comps();
 
         // always generate at least one new element
 

@@ -41,8 +41,7 @@ internal struct LevelPurityIterator
 	public bool valid()
 		{	// test for valid iterator with no pending increment
 		// Valid only when attached to a container and the offset is one the container accepts.
-		bool _Ans = container() != null && _Mycont.valid_bias(_Myoffset);
-		return (_Ans);
+		return container() != null && _Mycont.valid_bias(_Myoffset);
 		}
 	
 
@@ -69,9 +68,8 @@ internal struct LevelPurityIterator
 		// returning false.
 		if (container() == null || container() != _Right.container())
 			throw new System.ArgumentException();
-		bool _Ans = get_bias() == _Right.get_bias()
+		return get_bias() == _Right.get_bias()
 			&& get_node() == _Right.get_node();
-		return (_Ans);
 		}
 
 		// interface
@@ -134,30 +132,26 @@ internal struct LevelPurityIterator
 	// interface
 	int Microsoft.VisualC.StlClr.Generic.IBaseIterator<LevelPurity>.get_bias()
 		{
-		int _0_result = get_bias();
-		return (_0_result);
+		return get_bias();
 		}
 	
 
 	// interface
 	object Microsoft.VisualC.StlClr.Generic.IBaseIterator<LevelPurity>.get_node()
 		{
-		object _0_result = get_node();
-		return (_0_result);
+		return get_node();
 		}
 
 		// interface
 	bool Microsoft.VisualC.StlClr.Generic.IBaseIterator<LevelPurity>.valid()
 		{
-		bool _0_result = valid();
-		return (_0_result);
+		return valid();
 		}
 
 		// interface
 	object Microsoft.VisualC.StlClr.Generic.IBaseIterator<LevelPurity>.container()
 		{
-		object _0_result = container();
-		return (_0_result);
+		return container();
 		}
 
 		// interface
@@ -169,8 +163,7 @@ internal struct LevelPurityIterator
 		// interface
 	bool Microsoft.VisualC.StlClr.Generic.IInputIterator<LevelPurity>.equal_to(Microsoft.VisualC.StlClr.Generic.IInputIterator<LevelPurity> _Right)
 		{
-		bool _0_result = equal_to(_Right);
-		return (_0_result);
+		return equal_to(_Right);
 		}
 
 	// interface
@@ -189,22 +182,19 @@ internal struct LevelPurityIterator
 		// interface
 	int Microsoft.VisualC.StlClr.Generic.IRandomAccessIterator<LevelPurity>.move(int _Offset)
 		{
-		int _0_result = move(_Offset);
-		return (_0_result);
+		return move(_Offset);
 		}
 
 		// interface
 	int Microsoft.VisualC.StlClr.Generic.IRandomAccessIterator<LevelPurity>.distance(Microsoft.VisualC.StlClr.Generic.IRandomAccessIterator<LevelPurity> _Right)
 		{
-		int _0_result = distance(_Right);
-		return (_0_result);
+		return distance(_Right);
 		}
 
 	// interface
 	bool Microsoft.VisualC.StlClr.Generic.IRandomAccessIterator<LevelPurity>.less_than(Microsoft.VisualC.StlClr.Generic.IRandomAccessIterator<LevelPurity> _Right)
 		{
-		bool _0_result = less_than(_Right);
-		return (_0_result);
+		return less_than(_Right);
 		}
 	};
 }
