@@ -221,7 +221,7 @@ internal partial class Cont : CompDeque
                 if (feed)
                 {
                     virtmeasurer.Y = rect.Y;
-                    virtmeasurer.Height = rect.Height / (float)maxComp;
+                    virtmeasurer.Height = rect.Height / maxComp;
                     // With two or fewer items, the layers show only while flashon is set, so they
                     // blink.
                     if (size() > 2 || flashon)
@@ -244,8 +244,8 @@ internal partial class Cont : CompDeque
                     // The hatched overlay skips the first and last band: it starts one band down
                     // and spans maxComp-2 bands. With maxComp 5 and Height 100, it runs from Y+20
                     // for 60 units.
-                    virtmeasurer.Y += rect.Height / (float)(maxComp);
-                    virtmeasurer.Height = rect.Height * (float)(maxComp - 2) / (float)maxComp;
+                    virtmeasurer.Y += rect.Height / maxComp;
+                    virtmeasurer.Height = rect.Height * (maxComp - 2) / maxComp;
                     realmeasurer = Module1.virtToReal(virtmeasurer, screensize);
                     brush = new System.Drawing.Drawing2D.HatchBrush(System.Drawing.Drawing2D.HatchStyle.Wave, pen.Color, Color.Transparent);
                     g.FillRectangle(brush, realmeasurer);
@@ -259,8 +259,8 @@ internal partial class Cont : CompDeque
                         // The fill divides by maxComp+1, so a full container reaches
                         // maxComp/(maxComp+1) of the height and headroom is left above it. With 3
                         // of 4 items it fills 3/5.
-                        virtmeasurer.Height = rect.Height * (float)size() / (float)(maxComp + 1);
-                        virtmeasurer.Y = (float)rect.Bottom - virtmeasurer.Height;
+                        virtmeasurer.Height = rect.Height * size() / (maxComp + 1);
+                        virtmeasurer.Y = rect.Bottom - virtmeasurer.Height;
                         brush = new SolidBrush(purityColor);
                         // A full container alternates its fill colour on flash frames.
                         if (isFull() != 0 && flashon)
@@ -288,18 +288,18 @@ internal partial class Cont : CompDeque
                         // Height is a float, so Height*maxComp is float first, and the result
                         // stays fractional.
                         virtmeasurer.Height = rect.Height * maxComp / (maxComp + 1);
-                        virtmeasurer.Y = (float)rect.Bottom - virtmeasurer.Height;
+                        virtmeasurer.Y = rect.Bottom - virtmeasurer.Height;
                         realmeasurer = Module1.virtToReal(virtmeasurer, screensize);
                         g.DrawLine(bubblepen, realmeasurer.X, realmeasurer.Y, realmeasurer.Right, realmeasurer.Y);
                         // This line marks the half-full mark, the 50 label position.
                         virtmeasurer.Height = rect.Height * maxComp / 2 / (maxComp + 1);
-                        virtmeasurer.Y = (float)rect.Bottom - virtmeasurer.Height;
+                        virtmeasurer.Y = rect.Bottom - virtmeasurer.Height;
                         realmeasurer = Module1.virtToReal(virtmeasurer, screensize);
                         g.DrawLine(bubblepen, realmeasurer.X, realmeasurer.Y, realmeasurer.Right, realmeasurer.Y);
                         for (i = 1; i <= 10; i++)
                         {
                             virtmeasurer.Height = rect.Height * maxComp / (maxComp + 1) * i / 10;
-                            virtmeasurer.Y = (float)rect.Bottom - virtmeasurer.Height;
+                            virtmeasurer.Y = rect.Bottom - virtmeasurer.Height;
                             realmeasurer = Module1.virtToReal(virtmeasurer, screensize);
                             // Labels 50 and 100 already have full-width lines drawn above, so they
                             // get no short tick.
@@ -361,9 +361,9 @@ internal partial class Cont : CompDeque
                         arrowpen.Color = Color.Black;
                     }
                     arrowx = centerx;
-                    arrowy = (float)(rect.Y - rect.Height / 4.0f);
+                    arrowy = rect.Y - rect.Height / 4.0f;
                     x = centerx;
-                    y = (float)(rect.Y - rect.Height / 8.0f);
+                    y = rect.Y - rect.Height / 8.0f;
                     g.DrawLine(arrowpen, Module1.virtToRealX(arrowx, screensize), Module1.virtToRealY(arrowy, screensize), Module1.virtToRealX(x, screensize), Module1.virtToRealY(y, screensize));
                     arrowy = y - rect.Width / 8.0f;
                     arrowx = x - rect.Width / 16.0f;
@@ -413,7 +413,7 @@ internal partial class Cont : CompDeque
         // The wave amplitude scales with screen height, for example 1000 px gives a 2 px swing.
         a = screensize.Y / 500f;
         float frequency = rrect.Width / 10;
-        using (pen = new Pen(comps.color, (float)(a * 4)))
+        using (pen = new Pen(comps.color, a * 4))
         {
             if (!feed)
                 pen.Color = purityColor;
@@ -442,7 +442,7 @@ internal partial class Cont : CompDeque
     public void drawBubbleFX(Graphics g, Point screensize)
     {
         float max_height;
-        float d = (float)(Math.Min(screensize.X, screensize.Y) / 100.0f);
+        float d = Math.Min(screensize.X, screensize.Y) / 100.0f;
         Random rand = new Random();
         int i;
         float y, x;
@@ -509,7 +509,7 @@ internal partial class Cont : CompDeque
                 }
                 finally
                 {
-                    ((IDisposable)bubbles).Dispose();
+                    bubbles.Dispose();
                 }
             }
         }

@@ -122,20 +122,20 @@ class GameModel : GameModelInterface
         {
             // Targets rise by 0.1 per level from 0.5 and cap at 1: level 1 gives 0.5, level 4
             // gives 0.8, level 6 and above give 1.
-            objRedPurity = (float)(0.5 + (float)(level - 1) / 10d);
+            objRedPurity = (float)(0.5 + (level - 1) / 10d);
             if (objRedPurity > 1)
                 objRedPurity = 1f;
-            objYelPurity = (float)(0.5 + (float)(level - 1) / 10d);
+            objYelPurity = (float)(0.5 + (level - 1) / 10d);
             if (objYelPurity > 1)
                 objYelPurity = 1f;
-            objBluePurity = (float)(0.5 + (float)(level - 1) / 10d);
+            objBluePurity = (float)(0.5 + (level - 1) / 10d);
             if (objBluePurity > 1)
                 objBluePurity = 1f;
         }
 
         // Ticks speed up with level: level 1 uses defMoveInterval, level 6 uses half of it. At
         // level 0 the divisor is 0.8, so demo runs slower.
-        moveTimer.Interval = (int)(defMoveInterval / (1d + (double)(level - 1) / 5d));
+        moveTimer.Interval = (int)(defMoveInterval / (1d + (level - 1) / 5d));
     }
 
     public void checkObjectives()

@@ -289,7 +289,7 @@ public override void update()
      return;
     }
 
-    psize=Math.Min((float) screensize.X,(float)screensize.Y);
+    psize=Math.Min(screensize.X,screensize.Y);
     // Font size scales with the shorter screen side: a 500x400 area gives a 16-point font.
     font=new Font(mainForm.Font.FontFamily,(psize/25));
     pybuff=font.Size/1.5f;
@@ -310,17 +310,17 @@ public override void update()
 
     if(model.objRedPurity > 0)
     {
-      s=s+"Red:"+(float)(model.objRedPurity*100)+"% ";
+      s=s+"Red:"+model.objRedPurity*100+"% ";
     }
 
     if(model.objYelPurity > 0)
     {
-      s=s+"Yellow:"+(float)(model.objYelPurity*100)+"% ";
+      s=s+"Yellow:"+model.objYelPurity*100+"% ";
     }
 
     if(model.objBluePurity > 0)
     {
-      s=s+"Blue:"+(float)(model.objBluePurity*100)+"% ";
+      s=s+"Blue:"+model.objBluePurity*100+"% ";
     }
 
     if(model.gameMode == GameMode.Idle || model.gameMode == GameMode.Demo)
@@ -405,9 +405,9 @@ public override void update()
       {
             strArr[i+1]="Level:"+Module1.getLevelString(model.levelPurities[i].level)+
                          " Score:"+model.levelPurities[i].totScore+"\n"+
-                         " Red:"+(float)(model.levelPurities[i].totRedPurity*100)+"%"+
-                         " Yellow:"+(float)(model.levelPurities[i].totYelPurity*100)+"%"+
-                         " Blue:"+(float)(model.levelPurities[i].totBluePurity*100)+"%";
+                         " Red:"+model.levelPurities[i].totRedPurity*100+"%"+
+                         " Yellow:"+model.levelPurities[i].totYelPurity*100+"%"+
+                         " Blue:"+model.levelPurities[i].totBluePurity*100+"%";
             
       }
 
@@ -496,7 +496,7 @@ public override void update()
           // target is met: 0.45 of a 0.9 target fills half.
           if(model.redPurity < model.objRedPurity)
           {
-            meter.Width=(float)(meter.Width*(model.redPurity/model.objRedPurity));
+            meter.Width=meter.Width*(model.redPurity/model.objRedPurity);
           }
 
           // The meter is a strip one font height tall along the bottom of the objective box.
@@ -508,7 +508,7 @@ public override void update()
           brush=new SolidBrush(Module1.getCompColor(CompCode.Red));
 
           g.DrawString("Red:",font,brush,rctmp);
-          g.DrawString((float)(model.objRedPurity*100)+"%",font,brush,rctmp,format);
+          g.DrawString(model.objRedPurity*100+"%",font,brush,rctmp,format);
         }
 
         if(model.objYelPurity > 0)
@@ -520,7 +520,7 @@ public override void update()
           RectangleF meter=rctmp;
           if(model.yelPurity < model.objYelPurity)
           {
-            meter.Width=(float)(meter.Width*(model.yelPurity/model.objYelPurity));
+            meter.Width=meter.Width*(model.yelPurity/model.objYelPurity);
           }
 
           meter.Y=meter.Bottom-font.SizeInPoints;
@@ -531,7 +531,7 @@ public override void update()
           brush=new SolidBrush(Module1.getCompColor(CompCode.Yellow));
 
           g.DrawString("Yellow:",font,brush,Module1.virtToReal(objYelRect,screensize));
-          g.DrawString((float)(model.objYelPurity*100)+"%",font,brush,Module1.virtToReal(objYelRect,screensize),format);
+          g.DrawString(model.objYelPurity*100+"%",font,brush,Module1.virtToReal(objYelRect,screensize),format);
         }
 
         if(model.objBluePurity > 0)
@@ -543,7 +543,7 @@ public override void update()
           RectangleF meter=rctmp;
           if(model.bluePurity < model.objBluePurity)
           {
-            meter.Width=(float)(meter.Width*(model.bluePurity/model.objBluePurity));
+            meter.Width=meter.Width*(model.bluePurity/model.objBluePurity);
           }
 
           meter.Y=meter.Bottom-font.SizeInPoints;
@@ -554,7 +554,7 @@ public override void update()
           brush=new SolidBrush(Module1.getCompColor(CompCode.Blue));
 
           g.DrawString("Blue:",font,brush,Module1.virtToReal(objBlueRect,screensize));
-          g.DrawString((float)(model.objBluePurity*100)+"%",font,brush,Module1.virtToReal(objBlueRect,screensize),format);
+          g.DrawString(model.objBluePurity*100+"%",font,brush,Module1.virtToReal(objBlueRect,screensize),format);
         }
 
     }
@@ -588,13 +588,13 @@ public override void update()
     {
         rctmp=Module1.virtToReal(xbox360rect,screensize);
         // Image height follows its aspect ratio from the box width, so the hint is not distorted.
-        rctmp.Height=(float) rctmp.Width / (float) xbox360leftright.Width * (float) xbox360leftright.Height;
+        rctmp.Height=rctmp.Width / xbox360leftright.Width * xbox360leftright.Height;
         g.DrawImage(xbox360leftright,rctmp);
     }
     else if(strArr[model.displayn].ToLower().Contains("start") && xbox360startOk==true)
     {
         rctmp=Module1.virtToReal(xbox360rect,screensize);
-        rctmp.Height=(float) rctmp.Width / (float) xbox360start.Width * (float) xbox360start.Height;
+        rctmp.Height=rctmp.Width / xbox360start.Width * xbox360start.Height;
         g.DrawImage(xbox360start,rctmp);
     }
 

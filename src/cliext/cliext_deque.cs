@@ -26,7 +26,7 @@ namespace cliext
         }
         public void op_Implicit(ref ContainerRandomAccessIterator<Comps> e)
         {
-            e = new ContainerRandomAccessIterator<Comps>((IRandomAccessContainer<Comps>)_Mycont, _Myoffset);
+            e = new ContainerRandomAccessIterator<Comps>(_Mycont, _Myoffset);
         }
 
 
