@@ -196,7 +196,7 @@ internal partial class Cont : CompDeque
         String str = null;
         RectangleF realmeasurer;
         RectangleF virtmeasurer = this.rect;
-        RectangleF realmeasurer2 = new RectangleF();
+        RectangleF realrect = new RectangleF();
         float arrowy;
         float arrowx;
         int i;
@@ -215,7 +215,7 @@ internal partial class Cont : CompDeque
             using (format = new StringFormat())
             {
                 float centerx = rect.X + rect.Width / 2;
-                realmeasurer2 = Module1.virtToReal(rect, screensize);
+                realrect = Module1.virtToReal(rect, screensize);
                 // The feed container is drawn as maxComp equal bands from the top, one per item.
                 // For example, rect.Height 100 with maxComp 5 gives bands of 20.
                 if (feed)
@@ -239,7 +239,7 @@ internal partial class Cont : CompDeque
                             virtmeasurer.Y += virtmeasurer.Height;
                         }
                     }
-                    g.DrawRectangle(pen, realmeasurer2.X, realmeasurer2.Y, realmeasurer2.Width, realmeasurer2.Height);
+                    g.DrawRectangle(pen, realrect.X, realrect.Y, realrect.Width, realrect.Height);
                     virtmeasurer = rect;
                     // The hatched overlay skips the first and last band: it starts one band down
                     // and spans maxComp-2 bands. With maxComp 5 and Height 100, it runs from Y+20
@@ -316,10 +316,10 @@ internal partial class Cont : CompDeque
                         }
                     }
                     drawpoints = new PointF[4];
-                    drawpoints[0] = new PointF(realmeasurer2.Left, realmeasurer2.Top);
-                    drawpoints[1] = new PointF(realmeasurer2.Left, realmeasurer2.Bottom);
-                    drawpoints[2] = new PointF(realmeasurer2.Right, realmeasurer2.Bottom);
-                    drawpoints[3] = new PointF(realmeasurer2.Right, realmeasurer2.Top);
+                    drawpoints[0] = new PointF(realrect.Left, realrect.Top);
+                    drawpoints[1] = new PointF(realrect.Left, realrect.Bottom);
+                    drawpoints[2] = new PointF(realrect.Right, realrect.Bottom);
+                    drawpoints[3] = new PointF(realrect.Right, realrect.Top);
 
 
                     g.DrawLines(pen, drawpoints);
@@ -351,7 +351,7 @@ internal partial class Cont : CompDeque
                             str = (purity * 100).ToString("F0") + "%";
                         else
                             str = "-";
-                        g.DrawString(str, font, brush, realmeasurer2, format);
+                        g.DrawString(str, font, brush, realrect, format);
                     }
                 }
                 if (custString.Contains("arrow"))
@@ -378,7 +378,7 @@ internal partial class Cont : CompDeque
                 {
                     format.Alignment = StringAlignment.Center;
                     format.LineAlignment = StringAlignment.Center;
-                    g.DrawString(custString, font, Brushes.Black, realmeasurer2, format);
+                    g.DrawString(custString, font, Brushes.Black, realrect, format);
                     // A custom string replaces the score delta for this frame.
                     return;
                 }
@@ -391,7 +391,7 @@ internal partial class Cont : CompDeque
                 if (dscore > 0)
                     str = "+" + str;
                 brush = new SolidBrush(Module1.getCompTextColor(purityComp));
-                g.DrawString(str, font, brush, realmeasurer2, format);
+                g.DrawString(str, font, brush, realrect, format);
             }
         }
     }
@@ -493,9 +493,9 @@ internal partial class Cont : CompDeque
     /// Dispose releases the base first and then the bubble deque. The nested finally blocks make
     /// the bubble disposal run even if the base throws.
     /// </summary>
-    protected override void Dispose(bool e)
+    protected override void Dispose(bool disposing)
     {
-        if (e)
+        if (disposing)
         {
             try
             {

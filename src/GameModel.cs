@@ -140,7 +140,7 @@ class GameModel : GameModelInterface
 
     public void checkObjectives()
     {
-        float i;
+        float purity;
         float oldred, oldyel, oldblue;
 
         oldred = redPurity;
@@ -154,17 +154,17 @@ class GameModel : GameModelInterface
         // one colour can together meet a target.
         for (int n = 0; n < maxCont; n++)
         {
-            i = cont[n].purity;
+            purity = cont[n].purity;
             switch (cont[n].purityComp)
             {
                 case CompCode.Red:
-                    redPurity += i;
+                    redPurity += purity;
                     break;
                 case CompCode.Yellow:
-                    yelPurity += i;
+                    yelPurity += purity;
                     break;
                 case CompCode.Blue:
-                    bluePurity += i;
+                    bluePurity += purity;
                     break;
             }
         }

@@ -135,38 +135,38 @@ public void flashTimer_Tick(Object sender, EventArgs e)
 public void DrawString(String s, Font font, RectangleF rrect, bool flash)
 {
   Brush fg=null;
-  String temp=null;
-  String[] str;
-  String[] substr;
+  String word=null;
+  String[] lines;
+  String[] words;
   int i,j;
   SizeF stringSize;
   float totHeight;
 
   PointF rleft=rrect.Location;
 
-  str=s.Split('\n');
+  lines=s.Split('\n');
   totHeight=0;
 
-  for(i=0;i<str.Length;i++)
+  for(i=0;i<lines.Length;i++)
   {
-    stringSize=g.MeasureString(str[i],font);
+    stringSize=g.MeasureString(lines[i],font);
     totHeight+=stringSize.Height;
   }
 
   // Vertical centring uses the summed height of all lines, measured before drawing.
   rleft.Y+=(rrect.Height-totHeight)/2;
 
-  for(i=0;i<str.Length;i++)
+  for(i=0;i<lines.Length;i++)
   {
-    substr=str[i].Split(' ');
-    stringSize=g.MeasureString(str[i],font);
+    words=lines[i].Split(' ');
+    stringSize=g.MeasureString(lines[i],font);
     // Each line is centred on its full measured width; words are then placed left to right from
     // that start.
     rleft.X=rrect.X+(rrect.Width-stringSize.Width)/2;
 
-    for(j=0;j<substr.Length;j++)
+    for(j=0;j<words.Length;j++)
     {
-        temp=substr[j];
+        word=words[j];
 
       if(flash == true)
       {
@@ -177,7 +177,7 @@ public void DrawString(String s, Font font, RectangleF rrect, bool flash)
         fg=Brushes.DarkBlue;
       }
 
-      if(temp.ToLower().Contains("red"))
+      if(word.ToLower().Contains("red"))
       {
         if(flash == true)
         {
@@ -189,7 +189,7 @@ public void DrawString(String s, Font font, RectangleF rrect, bool flash)
         }
       }
 
-      if(temp.ToLower().Contains("yellow"))
+      if(word.ToLower().Contains("yellow"))
       {
         if(flash == true)
         {
@@ -201,7 +201,7 @@ public void DrawString(String s, Font font, RectangleF rrect, bool flash)
         }
       }
 
-      if(temp.ToLower().Contains("blue"))
+      if(word.ToLower().Contains("blue"))
       {
         if(flash == true)
         {
@@ -213,7 +213,7 @@ public void DrawString(String s, Font font, RectangleF rrect, bool flash)
         }
       }
 
-      if(temp.ToLower().Contains("black"))
+      if(word.ToLower().Contains("black"))
       {
         if(flash == true)
         {
@@ -225,7 +225,7 @@ public void DrawString(String s, Font font, RectangleF rrect, bool flash)
         }
       }
 
-      if(temp.ToLower().Contains("white"))
+      if(word.ToLower().Contains("white"))
       {
         if(flash == true)
         {
@@ -237,8 +237,8 @@ public void DrawString(String s, Font font, RectangleF rrect, bool flash)
         }
       }
 
-      if(temp.ToLower().Contains("start") || temp.ToLower().Contains("right") || temp.ToLower().Contains("left") || 
-         temp.ToLower().Contains("game") || temp.ToLower().Contains("over") || temp.ToLower().Contains("colour"))
+      if(word.ToLower().Contains("start") || word.ToLower().Contains("right") || word.ToLower().Contains("left") || 
+         word.ToLower().Contains("game") || word.ToLower().Contains("over") || word.ToLower().Contains("colour"))
       {
         if(flash == true)
         {
@@ -250,14 +250,14 @@ public void DrawString(String s, Font font, RectangleF rrect, bool flash)
         }
       }
       
-      g.DrawString(temp,font,fg,rleft);
-      stringSize=g.MeasureString(temp,font);
+      g.DrawString(word,font,fg,rleft);
+      stringSize=g.MeasureString(word,font);
       // Words advance by their own measured width; the split removes spaces, so spacing depends
       // only on MeasureString padding.
       rleft.X+=stringSize.Width;
 
       // The line break happens after the last word so the next line starts below this one.
-      if(j==substr.Length-1)
+      if(j==words.Length-1)
       {
         rleft.Y+=stringSize.Height;
       }
