@@ -4,7 +4,6 @@ using cliext;
 using System.Windows.Forms;
 using System.Drawing;
 
-[System.Reflection.DefaultMember("Item")]
 // A container of many Objects
 internal partial class Cont : CompDeque
 {
