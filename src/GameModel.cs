@@ -21,6 +21,9 @@ class GameModel : GameModelInterface
     // random number generator used to determine whether the next component is added, and its color
     private readonly System.Random rnd = new System.Random();
 
+    // where the high score is kept, read at start and written at game over
+    internal const string hiscoreKey = @"Software\SepaRate";
+
     /// <summary>
     /// One container per colour code side by side along the bottom, the feed at the top centre and
     /// the valve between them; the stored high score is read back.
@@ -40,7 +43,7 @@ class GameModel : GameModelInterface
         displayTimer.Interval = 2000;
         displayTimer.Tick += displayTimer_Tick;
 
-        Microsoft.Win32.RegistryKey k = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(@"Software\SepaRate");
+        Microsoft.Win32.RegistryKey k = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(hiscoreKey);
         if (k != null)
         {
             hiscore = (int)k.GetValue("hiscore", 0);
@@ -288,7 +291,7 @@ class GameModel : GameModelInterface
                 hiscore = getTotScore();
                 hilevel = level;
 
-                k = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(@"Software\SepaRate");
+                k = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(hiscoreKey);
                 k.SetValue("hiscore", hiscore);
                 k.SetValue("hilevel", hilevel);
 

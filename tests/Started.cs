@@ -71,7 +71,7 @@ sealed class Started : IDisposable
 /// </summary>
 public sealed class StoredHiscore : IDisposable
 {
-    const string Key = @"Software\SepaRate";
+    const string Key = GameModel.hiscoreKey;
     readonly object hiscore, hilevel;
 
     public StoredHiscore()
