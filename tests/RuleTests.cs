@@ -118,6 +118,9 @@ public class RuleTests
             Started.fill(m.cont[2], Blue);
             m.updateScore();
             Assert.Equal(20000, m.score);
+
+            m.storeLevelPurity(false);
+            Assert.Same(m.levelPurities[1], new cliext.LevelPurityIterator(m.levelPurities, 1)[0]);
         }
     }
 

@@ -118,13 +118,13 @@ internal struct LevelPurityIterator
 		}
 
 	/// <summary>
-	/// Indexes the container directly by _Pos, not relative to this iterator's offset.
+	/// Indexes the container relative to this iterator's offset, so it[2] is two places ahead.
 	/// </summary>
 	public ref LevelPurity this[int _Pos]
 		{	// subscript
 		get
 			{
-				return ref _Mycont[_Pos];
+				return ref _Mycont[_Myoffset + _Pos];
 			}
 		}
 	
