@@ -669,6 +669,9 @@ public void resize()
    sizey=2;
  }
 
+ maing?.Dispose();
+ g?.Dispose();
+ bitmap?.Dispose();
  maing=mainForm.mainPic.CreateGraphics();
  bitmap=new Bitmap(sizex,sizey);
  g=Graphics.FromImage(bitmap);

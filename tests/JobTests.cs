@@ -182,8 +182,10 @@ public class JobTests
     {
         using (Started game = new Started())
         {
+            Bitmap before = Started.Field<Bitmap>(game.view, "bitmap");
             game.view.mainForm.ClientSize = new Size(400, 300);
             Assert.Equal(new Point(399, 299), Started.Field<Point>(game.view, "screensize"));
+            Assert.Throws<ArgumentException>(() => before.Width);
             game.view.mainForm.Close();
             Assert.False(Started.Field<Timer>(game.controller, "inputTimer").Enabled);
             Assert.False(Started.Field<Timer>(game.model, "moveTimer").Enabled);
