@@ -211,6 +211,7 @@ internal partial class Cont : CompDeque
         {
             small = new Font(font.FontFamily, (font.Size / 2.5f));
             fheight = (font.Size / 1.5f);
+            using (small)
             using (format = new StringFormat())
             {
                 float centerx = rect.X + rect.Width / 2;
@@ -248,8 +249,10 @@ internal partial class Cont : CompDeque
                     realmeasurer = Module1.virtToReal(virtmeasurer, screensize);
                     brush = new System.Drawing.Drawing2D.HatchBrush(System.Drawing.Drawing2D.HatchStyle.Wave, pen.Color, Color.Transparent);
                     g.FillRectangle(brush, realmeasurer);
+                    brush.Dispose();
                     brush = new SolidBrush(Color.FromArgb(64, pen.Color));
                     g.FillRectangle(brush, realmeasurer);
+                    brush.Dispose();
                 }
                 else
                 {
@@ -263,10 +266,14 @@ internal partial class Cont : CompDeque
                         brush = new SolidBrush(purityColor);
                         // A full container alternates its fill colour on flash frames.
                         if (isFull() != 0 && flashon)
+                        {
+                            brush.Dispose();
                             brush = new SolidBrush(Module1.altColor(purityColor));
+                        }
 
                         realmeasurer = Module1.virtToReal(virtmeasurer, screensize);
                         g.FillRectangle(brush, realmeasurer);
+                        brush.Dispose();
 
                         if (isOverFull() == 0)
                         {
@@ -341,6 +348,7 @@ internal partial class Cont : CompDeque
                             realmeasurer.Height = fheight;
                             realmeasurer.Width = fheight;
                             g.FillRectangle(brush, realmeasurer);
+                            brush.Dispose();
                         }
                         format.Alignment = StringAlignment.Center;
                         format.LineAlignment = StringAlignment.Far;
@@ -351,6 +359,7 @@ internal partial class Cont : CompDeque
                         else
                             str = "-";
                         g.DrawString(str, font, brush, realrect, format);
+                        brush.Dispose();
                     }
                 }
                 if (custString.Contains("arrow"))
@@ -391,6 +400,7 @@ internal partial class Cont : CompDeque
                     str = "+" + str;
                 brush = new SolidBrush(Module1.getCompTextColor(purityComp));
                 g.DrawString(str, font, brush, realrect, format);
+                brush.Dispose();
             }
         }
     }
@@ -447,7 +457,7 @@ internal partial class Cont : CompDeque
         float y, x;
 
         // Bubbles rise only as high as the fill, capped at the container height.
-        max_height = rect.Height * size() / maxComp;
+        max_height = rect.Height * size() / (maxComp + 1);
         if (max_height > rect.Height)
             max_height = rect.Height;
 

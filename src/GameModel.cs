@@ -294,6 +294,7 @@ class GameModel : GameModelInterface
                 k = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(hiscoreKey);
                 k.SetValue("hiscore", hiscore);
                 k.SetValue("hilevel", hilevel);
+                k.Close();
 
                 gameMode = GameMode.GameOver_Hiscore;
             }

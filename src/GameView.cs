@@ -614,8 +614,9 @@ public override void update()
     }
     finally
     {
-     // The format is disposed in finally, including on the early return above.
+     // The format and font are disposed in finally, including on the early return above.
      format.Dispose();
+     font.Dispose();
     }
 
     // Everything is drawn to the off-screen bitmap first and copied in one step to avoid flicker.
